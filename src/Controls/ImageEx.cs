@@ -1,0 +1,131 @@
+using System;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace Fenriro.App.Controls
+{
+    /// <summary>
+    /// Image that adds an extended aspect mode and optional maximum width and height, applied after
+    /// the aspect sizing.
+    /// </summary>
+    public class ImageEx : Image
+    {
+        public static readonly BindableProperty AspectExProperty = BindableProperty.Create<ImageEx, AspectEx>(p => p.AspectEx, AspectEx.AspectFit, propertyChanged: OnAspectExPropertyChanged);
+
+        /// <summary>
+        /// The AspectEx value is mapped to Forms Aspect by name; a member with no same-named Aspect
+        /// leaves Aspect unchanged.
+        /// </summary>
+        private static void OnAspectExPropertyChanged(BindableObject bindable, AspectEx oldValue, AspectEx newValue)
+        {
+            var aspectEx = newValue;
+            Aspect newAspect;
+            if (Enum.TryParse(aspectEx.ToString(), out newAspect))
+                (bindable as ImageEx).Aspect = newAspect;
+        }
+
+        public AspectEx AspectEx
+        {
+            get { return (AspectEx)GetValue(AspectExProperty); }
+            set { SetValue(AspectExProperty, value); }
+        }
+
+        public static readonly BindableProperty MaximumWidthRequestProperty = BindableProperty.Create("MaximumWidthRequest", typeof(int?), typeof(ImageEx), null);
+
+        public int? MaximumWidthRequest
+        {
+            get { return (int?)GetValue(MaximumWidthRequestProperty); }
+            set { SetValue(MaximumWidthRequestProperty, value); }
+        }
+
+        public static readonly BindableProperty MaximumHeightRequestProperty = BindableProperty.Create("MaximumHeightRequest", typeof(int?), typeof(ImageEx), null);
+
+        public int? MaximumHeightRequest
+        {
+            get { return (int?)GetValue(MaximumHeightRequestProperty); }
+            set { SetValue(MaximumHeightRequestProperty, value); }
+        }
+
+        protected override Xamarin.Forms.SizeRequest OnSizeRequest(double widthConstraint, double heightConstraint)
+        {
+            // Measures the image at its natural size by passing infinite constraints, so the
+            // aspect logic below works from the source dimensions.
+            var sizeRequest = base.OnSizeRequest(double.PositiveInfinity, double.PositiveInfinity);
+
+            double scaleWidth = 1, scaleHeight = 1;
+
+            switch (AspectEx)
+            {
+                case AspectEx.Uniform:
+                    {
+                        // A zero or sub-pixel natural size would make the ratio divide by zero or
+                        // blow up, so the natural size is returned as is.
+                        if (sizeRequest.Request.IsZero || sizeRequest.Request.Height < 1 || sizeRequest.Request.Width < 1)
+                            return sizeRequest;
+                        var aspectRatio = sizeRequest.Request.Width / sizeRequest.Request.Height;
+
+                        // With one finite side, the other side follows the image ratio: a 200x100
+                        // image in width 50 gets height 25.
+                        if (double.IsInfinity(heightConstraint))
+                        {
+                            if (double.IsInfinity(widthConstraint))
+                            {
+                                // With no finite side at all, the natural size is kept.
+                                widthConstraint = sizeRequest.Request.Width;
+                                heightConstraint = sizeRequest.Request.Height;
+                            }
+                            else
+                            {
+                                heightConstraint = (widthConstraint * sizeRequest.Request.Height) / sizeRequest.Request.Width;
+                            }
+                        }
+                        else if (double.IsInfinity(widthConstraint))
+                        {
+                            widthConstraint = (heightConstraint * sizeRequest.Request.Width) / sizeRequest.Request.Height;
+                        }
+                        else
+                        {
+                            // Scales by the side that binds first: a 200x100 image (ratio 2) in
+                            // 100x100 (ratio 1) uses 100/200, giving 100x50.
+                            var constraintRatio = widthConstraint / heightConstraint;
+                            var scale = aspectRatio >= constraintRatio ? widthConstraint / sizeRequest.Request.Width : heightConstraint / sizeRequest.Request.Height;
+
+                            widthConstraint = sizeRequest.Request.Width * scale;
+                            heightConstraint = sizeRequest.Request.Height * scale;
+                        }
+
+                        sizeRequest = new SizeRequest(new Size(widthConstraint, heightConstraint));
+                        break;
+                    }
+                case AspectEx.None:
+                    {
+                        // Mode None requests half the natural size in each dimension.
+                        sizeRequest = new SizeRequest(new Size(sizeRequest.Request.Width / 2, sizeRequest.Request.Height / 2));
+                        break;
+                    }
+
+            }
+
+            // The max limits apply to every mode and scale both sides by the same factor, so the
+            // ratio is kept: 400x200 with max width 100 and max height 100 gives scale 0.25, so
+            // 100x50.
+            if (MaximumHeightRequest != null && sizeRequest.Request.Height > MaximumHeightRequest)
+            {
+                scaleHeight = MaximumHeightRequest.Value / sizeRequest.Request.Height;
+            }
+
+            if (MaximumWidthRequest != null && sizeRequest.Request.Width > MaximumWidthRequest)
+            {
+                scaleWidth = MaximumWidthRequest.Value / sizeRequest.Request.Width;
+            }
+
+            if (scaleHeight != 1 || scaleWidth != 1)
+            {
+                var scale = Math.Min(scaleHeight, scaleWidth);
+                sizeRequest = new SizeRequest(new Size(sizeRequest.Request.Width * scale, sizeRequest.Request.Height * scale));
+            }
+
+            return sizeRequest;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Maps.Android;
+using Android.Gms.Maps;
+using Fenriro.App.Models;
+using Android.Gms.Maps.Model;
+using Xamarin.Forms.Platform.Android;
+using Xamarin.Forms.Maps;
+using Newtonsoft.Json;
+
+namespace Fenriro.App.Droid
+{
+    /// <summary>
+    /// Adds nothing over MapRenderer; it exists as a separate type to be registered as the map
+    /// renderer.
+    /// </summary>
+    class CustomMapRenderer : MapRenderer
+    {
+        public CustomMapRenderer() : base()
+        {
+
+        }
+    }
+}

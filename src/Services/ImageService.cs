@@ -1,0 +1,22 @@
+using System;
+
+namespace Fenriro.App.Services
+{
+	public class ImageService
+	{
+		/// <summary>
+		/// Returns null when given null or when the URI cannot be built.
+		/// </summary>
+		public static string GenerateUri(string relativeUri)
+		{
+			if (relativeUri == null)
+				return null;
+			try
+			{
+				return (new Uri(new Uri("http://imageapi.example/v1/"), relativeUri)).ToString();
+			}
+			catch { }
+			return null;
+		}
+	}
+}
