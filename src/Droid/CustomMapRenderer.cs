@@ -7,6 +7,8 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Maps;
 using Newtonsoft.Json;
 
+[assembly: ExportRenderer(typeof(Fenriro.App.Controls.CustomMap), typeof(Fenriro.App.Droid.CustomMapRenderer))]
+
 namespace Fenriro.App.Droid
 {
     /// <summary>

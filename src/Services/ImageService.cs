@@ -1,3 +1,4 @@
+using Fenriro.App.Helpers;
 using System;
 
 namespace Fenriro.App.Services
@@ -13,7 +14,7 @@ namespace Fenriro.App.Services
 				return null;
 			try
 			{
-				return (new Uri(new Uri("http://imageapi.example/v1/"), relativeUri)).ToString();
+				return (new Uri(new Uri(Settings.ApiBaseUrl), relativeUri)).ToString();
 			}
 			catch { }
 			return null;

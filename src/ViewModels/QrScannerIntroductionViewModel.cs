@@ -46,7 +46,7 @@ namespace Fenriro.App.ViewModels
 				CameraResolutionSelector = resolutions =>
 				{
 					var preferredResolutions = resolutions
-						.Select(res => new { ratio = (res.Width / res.Height), res = res }); ;
+						.Select(res => new { ratio = ((double)res.Width / res.Height), res = res }); ;
 
 					// Sorts by distance from the screen ratio, and among equal distances takes the
 					// most pixels, e.g. 1280x720 and 1920x1080 both give 1.78, so 1920x1080 wins.

@@ -20,6 +20,14 @@ using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms
 {
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportRendererAttribute : HandlerAttribute
+    {
+        public ExportRendererAttribute(Type handler, Type target) : base(handler, target)
+        {
+        }
+    }
+
     public static class Forms
     {
         public static void SetFlags(params string[] flags)
