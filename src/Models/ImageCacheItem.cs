@@ -14,7 +14,7 @@ namespace Fenriro.App.Models
     /// </summary>
     public class ImageCacheItem
     {
-        private readonly ConcurrentDictionary<string, Task<string>> _downloads = new ConcurrentDictionary<string, Task<string>>();
+        private readonly ConcurrentDictionary<string, Lazy<Task<string>>> _downloads = new ConcurrentDictionary<string, Lazy<Task<string>>>();
 
         public string Folder { get; set; }
 
@@ -25,7 +25,8 @@ namespace Fenriro.App.Models
         {
             if (uri == null)
                 return Task.FromResult<string>(null);
-            return _downloads.GetOrAdd(uri, Download);
+            // Lazy, so that two callers asking at once share one download.
+            return _downloads.GetOrAdd(uri, u => new Lazy<Task<string>>(() => Download(u))).Value;
         }
 
         private async Task<string> Download(string uri)

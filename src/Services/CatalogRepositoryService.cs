@@ -22,8 +22,13 @@ namespace Fenriro.App.Services
 
         public CatalogRepositoryService()
         {
-            Task.Run(InitializeRepositories);
+            Initialized = Task.Run(InitializeRepositories);
         }
+
+        /// <summary>
+        /// Completes when every repository has been initialized.
+        /// </summary>
+        public Task Initialized { get; }
 
         public IEnumerable<ICatalogRepository> Repositories => _repositories.Values;
 

@@ -35,7 +35,7 @@ namespace Fenriro.App.Services
         public async Task RefreshIfNeeded()
         {
             // Waits for the repositories' start, so a refresh does not run beside it.
-            await _productsRepository.GetCatalogItem();
+            await _catalogRepositoryService.Initialized;
             try
             {
                 var revisions = await new ApiClient().GetRevisions();

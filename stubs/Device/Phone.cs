@@ -45,6 +45,8 @@ namespace Fenriro.Device
 
             var application = DeviceScreen.Application;
             application.ModalPushed += (sender, e) => e.Modal.SendAppearing();
+            foreach (var navigationPage in ((TabbedPage)application.MainPage).Children.OfType<NavigationPage>())
+                navigationPage.Pushed += (sender, e) => e.Page.SendAppearing();
             // A portrait phone screen.
             application.MainPage.Layout(new Rectangle(0, 0, 360, 640));
             application.MainPage.SendAppearing();
