@@ -25,7 +25,7 @@ namespace Fenriro.App.Tests
             this._fixture = fixture;
         }
 
-        private static string Rows(string screen) => string.Join("\n", screen.Split('\n').Where(l => Regex.IsMatch(l, @"^\[\d+\] [^\[]*\|")));
+        private static string Rows(string screen) => string.Join("\n", screen.Split('\n').Where(l => Regex.IsMatch(l, @"^\[\d+\] [^\[]*$")));
 
         [Fact]
         public void StartShowsThreeTabsAndTheScannerIntroduction()
@@ -45,7 +45,8 @@ namespace Fenriro.App.Tests
             var rows = Rows(phone.WaitFor("Nordnetz Ladebon 10 €"));
 
             Assert.Matches("Zahlungsmittel.*\n.*Talkfix Ladebon 20 €.*\n.*Gutscheinkarten.*\n.*Nordnetz Ladebon 10 €", rows);
-            Assert.Contains("Image: " + Environment.GetEnvironmentVariable("HOME"), rows);
+            var cachedImage = "Image: " + Environment.GetEnvironmentVariable("HOME");
+            AppFixture.Poll(() => Regex.Matches(phone.Render(), Regex.Escape(cachedImage)).Count == 4, "the rows' images from the cache");
         }
 
         [Fact]
@@ -55,8 +56,9 @@ namespace Fenriro.App.Tests
             phone.TapOn("Produkte");
             phone.TapOn("Gutscheinkarten");
 
-            var screen = phone.WaitFor("==== Gutscheinkarten ====");
+            var screen = phone.WaitFor("Spielwelt Guthaben 25 €");
 
+            Assert.Contains("==== Gutscheinkarten ====", screen);
             Assert.Contains($"Image: {this._fixture.ApiBaseUrl}images/banner-gutscheine.png", screen);
             Assert.Matches("Streamly Gutschein 15 €\n.*Spielwelt Guthaben 25 €", Rows(screen));
         }
