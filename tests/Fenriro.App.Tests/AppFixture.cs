@@ -20,14 +20,18 @@ namespace Fenriro.App.Tests
     {
         private readonly Process _server;
 
+        /// <summary>
+        /// The backend stand-in's build beside this one, with its data.
+        /// </summary>
+        public static readonly string ServerFolder = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Fenriro.App.Tests"), Path.Combine("stubs", "ApiServer"));
+
         public AppFixture()
         {
-            var serverFolder = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Fenriro.App.Tests"), Path.Combine("stubs", "ApiServer"));
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            this._server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(serverFolder, "ApiServer.dll")}\" --urls http://127.0.0.1:{port}")
+            this._server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(ServerFolder, "ApiServer.dll")}\" --urls http://127.0.0.1:{port}")
             {
                 RedirectStandardOutput = true,
                 UseShellExecute = false

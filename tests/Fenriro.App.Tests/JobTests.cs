@@ -87,7 +87,7 @@ namespace Fenriro.App.Tests
 
             var banner = Regex.Match(phone.WaitFor("Carousel 1/3: "), "Carousel 1/3: (.*)").Groups[1].Value.Trim();
 
-            Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "Fenriro.App.Tests"), Path.Combine("stubs", "ApiServer")), "data", "images", "ad-sommer.png")), File.ReadAllBytes(banner));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(AppFixture.ServerFolder, "data", "images", "ad-sommer.png")), File.ReadAllBytes(banner));
         }
 
         [Fact]

@@ -140,7 +140,7 @@ namespace Fenriro.App.Tests
         {
             public MeasuredImage()
             {
-                this.Source = Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "Fenriro.App.Tests"), Path.Combine("stubs", "ApiServer")), "data", "images", "banner-gutscheine.png");
+                this.Source = Path.Combine(AppFixture.ServerFolder, "data", "images", "banner-gutscheine.png");
                 typeof(VisualElement).GetProperty("IsPlatformEnabled").SetValue(this, true);
             }
 
