@@ -94,11 +94,8 @@ namespace Android.Content
 
         public Intent(string action, string dataString = null)
         {
-            this.Action = action;
             this.DataString = dataString;
         }
-
-        public string Action { get; }
 
         public string DataString { get; }
     }
@@ -222,9 +219,11 @@ namespace Android.Graphics
 {
     public struct Color
     {
+        private readonly int _argb;
+
         public Color(int argb)
         {
-            this.Argb = argb;
+            this._argb = argb;
         }
 
         public static Color Transparent => new Color(0);
@@ -233,9 +232,7 @@ namespace Android.Graphics
 
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
 
-        public int Argb { get; }
-
-        public int ToArgb() => this.Argb;
+        public int ToArgb() => this._argb;
     }
 
     /// <summary>
@@ -259,10 +256,6 @@ namespace Android.Graphics
         {
             Png
         }
-
-        public int Width => this._pixels.Width;
-
-        public int Height => this._pixels.Height;
 
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height);
 
@@ -312,10 +305,7 @@ namespace Android.Support.V7.View
     {
         public ContextThemeWrapper(Context context, int theme)
         {
-            this.Theme = theme;
         }
-
-        public int Theme { get; }
     }
 }
 
@@ -327,10 +317,7 @@ namespace Android.Support.V7.Widget
     {
         public AppCompatButton(Context context)
         {
-            this.Context = context;
         }
-
-        public Context Context { get; }
     }
 }
 
