@@ -139,8 +139,8 @@ namespace Fenriro.App.ViewModels
 
 				var decodedProductVm = await ServiceFactory.BarcodeDecoderService.DecodeProductCode(result.Text);
 
-				// If the code does not decode to a product, the flag stays set, so later scans on
-				// this page are ignored.
+				// If the code does not decode to a product, the flag is freed again, so a later scan
+				// on this page is still read.
 				if (decodedProductVm != null)
 				{
 					Analytics.TrackEvent("Barcode_scanned", new Dictionary<string, string> {
@@ -161,6 +161,8 @@ namespace Fenriro.App.ViewModels
 						await currentPage.Navigation.PushAsync(page, true);
 					});
 				}
+				else
+					Interlocked.Exchange(ref scanSuccess, 0);
 			};
 
 			await currentPage.Navigation.PushModalAsync(scanPage);

@@ -135,6 +135,8 @@ namespace Fenriro.App.Tests
             phone.TapOn("Jetzt aufladen!");
             phone.WaitFor("Kamera 640x480");
 
+            // The camera often sees another code first; it must not use the page's one scan up.
+            Assert.True(phone.Scan("https://www.example.com/"));
             Assert.True(phone.Scan(ScannedCode));
 
             var screen = phone.WaitFor("==== Talkfix Ladebon 20 € ====");
