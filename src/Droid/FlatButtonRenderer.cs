@@ -10,6 +10,8 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 using AButton = Android.Widget.Button;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Button), typeof(Fenriro.App.Droid.FlatButtonRenderer))]
+
 namespace Fenriro.App.Droid
 {
     class FlatButtonRenderer : ButtonRenderer
