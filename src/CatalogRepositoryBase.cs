@@ -53,15 +53,17 @@ namespace Fenriro.App
                 {
                     await RefreshCache();
                 }
-                else if (this._catalogItem == null)
+
+                // Also reached when that refresh failed, so the cached catalog is used meanwhile.
+                if (this._catalogItem == null)
                 {
                     var catalogItem = await Load<T>(CachePath);
                     this._catalogItem = catalogItem;
                     this.CurrentRevision = _metadata?.Revision ?? -1;
                     this.LogInfo($"Initialized {CatalogName} from cache with revision {CurrentRevision}");
                     // A missing or unreadable cache file forces a server fetch even when the
-                    // metadata looked current.
-                    if (this._catalogItem == null)
+                    // metadata looked current; after a failed refresh it is not fetched twice.
+                    if (this._catalogItem == null && !NeedsRefresh(requestedRevision))
                         await RefreshCache();
                 }
 
@@ -89,7 +91,7 @@ namespace Fenriro.App
                     this.AppVersion = VersionHelper.Version;
             }
 
-            public CatalogMetadata()
+            public CatalogMetadata() : this(true)
             {
             }
             

@@ -50,6 +50,19 @@ namespace Fenriro.App.Tests
         }
 
         [Fact]
+        public async Task NewerRevisionThatCannotBeFetchedLeavesTheCacheInUse()
+        {
+            this.Cache(5, VersionHelper.Version, "cached");
+            this._repository.Fetch = () => { this._fetches++; throw new InvalidOperationException("server down"); };
+
+            await this._repository.Initialize(6);
+
+            Assert.Equal(new[] { "cached" }, await this._repository.GetCatalogItem());
+            Assert.Equal(5, this._repository.CurrentRevision);
+            Assert.Equal(1, this._fetches);
+        }
+
+        [Fact]
         public async Task CacheOfAnotherAppVersionIsFetchedAnew()
         {
             this.Cache(5, "0.0.0-other", "old");
