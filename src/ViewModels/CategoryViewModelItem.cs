@@ -54,13 +54,21 @@ namespace Fenriro.App.ViewModels
                 return;
             }
 
-            var imageCache = await ServiceFactory.CatalogRepositoryService
-                .GetRepository<ImageCacheRepository>()
-                .GetCatalogItem();
+            // Caught here, since an exception leaving an async void method ends the app.
+            try
+            {
+                var imageCache = await ServiceFactory.CatalogRepositoryService
+                    .GetRepository<ImageCacheRepository>()
+                    .GetCatalogItem();
 
-            var imageUri = ImageService.GenerateUri(uri);
-            var image = await imageCache.GetCachedImage(imageUri);
-            ImageSource = ImageSource.FromFile(image);
+                var imageUri = ImageService.GenerateUri(uri);
+                var image = await imageCache.GetCachedImage(imageUri);
+                ImageSource = ImageSource.FromFile(image);
+            }
+            catch (Exception e)
+            {
+                this.LogError(e, $"Error loading image {uri}");
+            }
         }
     }
 }

@@ -15,17 +15,18 @@ namespace Fenriro.App.Views {
         }
         
         /// <summary>
-        /// Pushed first so the navigation page has a root at once; the view model binds only after
-        /// LoadData completes.
+        /// Pushed first so the navigation page has a root at once; the view model binds before
+        /// LoadData, so what loads shows even when another part fails.
         /// </summary>
         public async System.Threading.Tasks.Task AddRoot() {
             try {
                 ProductsOverviewPage root = new ProductsOverviewPage();
                 await this.Navigation.PushAsync(root);
                 Fenriro.App.ViewModels.ProductsOverviewViewModel viewModel = new Fenriro.App.ViewModels.ProductsOverviewViewModel();
-                await viewModel.LoadData();
                 root.BindingContext = viewModel;
-            } catch (System.Exception ) {
+                await viewModel.LoadData();
+            } catch (System.Exception e) {
+                Xamvvm.XamvvmExtensions.LogError(this, e, "Error loading the products overview");
             }
         }
     }

@@ -27,23 +27,35 @@ namespace Fenriro.App.Tests
 
         public AppFixture()
         {
+            this._server = StartServer(null, out var apiBaseUrl);
+            this._server.OutputDataReceived += (sender, e) => this.ServerOutput.Enqueue(e.Data ?? "");
+            this._server.BeginOutputReadLine();
+
+            this.ApiBaseUrl = apiBaseUrl;
+            Environment.SetEnvironmentVariable("FENRIRO_API", this.ApiBaseUrl);
+            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("fenriro-home-").FullName);
+        }
+
+        /// <summary>
+        /// Starts the backend stand-in on a free port, with its shipped data or else the given
+        /// folder, and waits until it answers.
+        /// </summary>
+        public static Process StartServer(string dataFolder, out string apiBaseUrl)
+        {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            this._server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(ServerFolder, "ApiServer.dll")}\" --urls http://127.0.0.1:{port}")
+            var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(ServerFolder, "ApiServer.dll")}\" --urls http://127.0.0.1:{port}" + (dataFolder == null ? "" : $" --data \"{dataFolder}\""))
             {
                 RedirectStandardOutput = true,
                 UseShellExecute = false
             });
-            this._server.OutputDataReceived += (sender, e) => this.ServerOutput.Enqueue(e.Data ?? "");
-            this._server.BeginOutputReadLine();
 
-            this.ApiBaseUrl = $"http://127.0.0.1:{port}/v1/";
-            Environment.SetEnvironmentVariable("FENRIRO_API", this.ApiBaseUrl);
-            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("fenriro-home-").FullName);
+            var url = apiBaseUrl = $"http://127.0.0.1:{port}/v1/";
             using (var http = new HttpClient())
-                Poll(() => { try { return http.GetAsync(this.ApiBaseUrl + "revisions").Result.IsSuccessStatusCode; } catch { return false; } }, "the server to answer");
+                Poll(() => { try { return http.GetAsync(url + "revisions").Result.IsSuccessStatusCode; } catch { return false; } }, "the server to answer");
+            return server;
         }
 
         public string ApiBaseUrl { get; }

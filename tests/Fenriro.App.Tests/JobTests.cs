@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using Fenriro.App.Views;
 using Fenriro.Device;
@@ -47,6 +49,56 @@ namespace Fenriro.App.Tests
             Assert.Matches("Zahlungsmittel.*\n.*Talkfix Ladebon 20 €.*\n.*Gutscheinkarten.*\n.*Nordnetz Ladebon 10 €", rows);
             var cachedImage = "Image: " + Environment.GetEnvironmentVariable("HOME");
             AppFixture.Poll(() => Regex.Matches(phone.Render(), Regex.Escape(cachedImage)).Count == 4, "the rows' images from the cache");
+        }
+
+        /// <summary>
+        /// The Device in a process of its own, with a fresh HOME and a server that lacks one part
+        /// of the shipped data: the products tab still shows what the rest gives.
+        /// </summary>
+        [Theory]
+        [InlineData("revisions.json", "{\"products\":1,\"ads\":1,\"pointsOfSale\":1}", "Nordnetz Ladebon 10 €")]
+        [InlineData("products.json", null, "Carousel 1/3")]
+        public void ProductsTabShowsWhatAServerWithAPartMissingGives(string file, string content, string shown)
+        {
+            var shipped = Path.Combine(AppFixture.ServerFolder, "data");
+            var data = Directory.CreateTempSubdirectory("fenriro-data-").FullName;
+            foreach (var source in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(source.Replace(shipped, data)));
+                File.Copy(source, source.Replace(shipped, data));
+            }
+            File.Delete(Path.Combine(data, file));
+            if (content != null)
+                File.WriteAllText(Path.Combine(data, file), content);
+
+            var server = AppFixture.StartServer(data, out var apiBaseUrl);
+            var device = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Device.dll")}\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                Environment = { ["HOME"] = Directory.CreateTempSubdirectory("fenriro-home-").FullName, ["FENRIRO_API"] = apiBaseUrl }
+            });
+            var output = new StringBuilder();
+            device.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
+            device.BeginOutputReadLine();
+            try
+            {
+                device.StandardInput.WriteLine("2");
+                AppFixture.Poll(() =>
+                {
+                    lock (output)
+                        Assert.False(device.HasExited, $"The app ended:\n{output}");
+                    // An empty line redraws the screen.
+                    device.StandardInput.WriteLine();
+                    lock (output)
+                        return output.ToString().Contains(shown);
+                }, () => $"'{shown}' on the screen:\n{output}");
+            }
+            finally
+            {
+                device.Kill(true);
+                server.Kill(true);
+            }
         }
 
         [Fact]
