@@ -62,7 +62,6 @@ namespace Fenriro.App.Controls
                         // blow up, so the natural size is returned as is.
                         if (sizeRequest.Request.IsZero || sizeRequest.Request.Height < 1 || sizeRequest.Request.Width < 1)
                             return sizeRequest;
-                        var aspectRatio = sizeRequest.Request.Width / sizeRequest.Request.Height;
 
                         // With one finite side, the other side follows the image ratio: a 200x100
                         // image in width 50 gets height 25.
@@ -85,10 +84,9 @@ namespace Fenriro.App.Controls
                         }
                         else
                         {
-                            // Scales by the side that binds first: a 200x100 image (ratio 2) in
-                            // 100x100 (ratio 1) uses 100/200, giving 100x50.
-                            var constraintRatio = widthConstraint / heightConstraint;
-                            var scale = aspectRatio >= constraintRatio ? widthConstraint / sizeRequest.Request.Width : heightConstraint / sizeRequest.Request.Height;
+                            // Keeps the given width, as the mode says, even where the height then
+                            // exceeds its side: a 200x100 image in 400x100 gives 400x200.
+                            var scale = widthConstraint / sizeRequest.Request.Width;
 
                             widthConstraint = sizeRequest.Request.Width * scale;
                             heightConstraint = sizeRequest.Request.Height * scale;
@@ -99,8 +97,8 @@ namespace Fenriro.App.Controls
                     }
                 case AspectEx.None:
                     {
-                        // Mode None requests half the natural size in each dimension.
-                        sizeRequest = new SizeRequest(new Size(sizeRequest.Request.Width / 2, sizeRequest.Request.Height / 2));
+                        // Mode None requests the natural size, so the image shows as is.
+                        sizeRequest = new SizeRequest(new Size(sizeRequest.Request.Width, sizeRequest.Request.Height));
                         break;
                     }
 

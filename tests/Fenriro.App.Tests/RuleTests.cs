@@ -103,9 +103,9 @@ namespace Fenriro.App.Tests
         [InlineData(AspectEx.Uniform, 120, double.PositiveInfinity, 120, 50)]
         [InlineData(AspectEx.Uniform, double.PositiveInfinity, 25, 60, 25)]
         [InlineData(AspectEx.Uniform, 120, 120, 120, 50)]
-        [InlineData(AspectEx.Uniform, 480, 50, 120, 50)]
+        [InlineData(AspectEx.Uniform, 480, 50, 480, 200)]
         [InlineData(AspectEx.Uniform, double.PositiveInfinity, double.PositiveInfinity, 240, 100)]
-        [InlineData(AspectEx.None, 1000, 1000, 120, 50)]
+        [InlineData(AspectEx.None, 1000, 1000, 240, 100)]
         public void ImageExSizesTheImage(AspectEx aspect, double width, double height, double expectedWidth, double expectedHeight)
         {
             var image = new MeasuredImage { AspectEx = aspect };
