@@ -16,15 +16,12 @@ public static class VersionHelper
 		Assembly mainAssembly = Assembly.GetCallingAssembly();
 		// Tried first by full name; if that misses, any type in the assembly named
 		// GitVersionInformation is accepted.
-		string testFullName = $"{"FenriRo.App.Droid"}.GitVersionInformation";
-		Type type = mainAssembly.GetType(testFullName, throwOnError: false)
+		Type type = mainAssembly.GetType("FenriRo.App.Droid.GitVersionInformation", throwOnError: false)
 					?? mainAssembly.DefinedTypes.FirstOrDefault(t => t.Name == "GitVersionInformation");
 		if (type == null)
 			throw new Exception($"Couldn't find the GitVersionInformation class defined in the Assembly {mainAssembly.GetName().Name}");
 
 		var field = type.GetField("FullSemVer");
-		string bildVersion = (string)field.GetValue(null);
-		
-		return bildVersion;
+		return (string)field.GetValue(null);
 	}
 }
