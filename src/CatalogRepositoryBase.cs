@@ -42,8 +42,7 @@ namespace Fenriro.App
                 // updated by RefreshCache.
                 if (_metadata == null)
                 {
-                    var metadata = await Load<CatalogMetadata>(MetadataPath);
-                    this._metadata = metadata;
+                    this._metadata = await Load<CatalogMetadata>(MetadataPath);
                 }
 
                 
@@ -57,8 +56,7 @@ namespace Fenriro.App
                 // Also reached when that refresh failed, so the cached catalog is used meanwhile.
                 if (this._catalogItem == null)
                 {
-                    var catalogItem = await Load<T>(CachePath);
-                    this._catalogItem = catalogItem;
+                    this._catalogItem = await Load<T>(CachePath);
                     this.CurrentRevision = _metadata?.Revision ?? -1;
                     this.LogInfo($"Initialized {CatalogName} from cache with revision {CurrentRevision}");
                     // A missing or unreadable cache file forces a server fetch even when the
@@ -77,7 +75,7 @@ namespace Fenriro.App
             });
         }
 
-        protected abstract Task<Tuple<CatalogRepositoryBase<T>.CatalogMetadata,T>> FetchCatalog();
+        protected abstract Task<Tuple<CatalogMetadata,T>> FetchCatalog();
 
         protected class CatalogMetadata
         {
@@ -164,12 +162,12 @@ namespace Fenriro.App
 
 
 
-        private Task Save<T>(string path, T item)
+        private Task Save<T1>(string path, T1 item)
         {
             return Task.Run(() =>
             {
                 var serializer = new JsonSerializer();
-                using (var fileStream = new System.IO.StreamWriter(path))
+                using (var fileStream = new StreamWriter(path))
                 using (JsonWriter writer = new JsonTextWriter(fileStream))
                     serializer.Serialize(writer, item);
             });
@@ -187,7 +185,7 @@ namespace Fenriro.App
                 try
                 {
                     var serializer = new JsonSerializer();
-                    using (var fileStream = new System.IO.StreamReader(path))
+                    using (var fileStream = new StreamReader(path))
                     using (JsonReader reader = new JsonTextReader(fileStream))
                         return serializer.Deserialize<T1>(reader);
                 }
