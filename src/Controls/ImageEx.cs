@@ -18,9 +18,8 @@ namespace Fenriro.App.Controls
         /// </summary>
         private static void OnAspectExPropertyChanged(BindableObject bindable, AspectEx oldValue, AspectEx newValue)
         {
-            var aspectEx = newValue;
             Aspect newAspect;
-            if (Enum.TryParse(aspectEx.ToString(), out newAspect))
+            if (Enum.TryParse(newValue.ToString(), out newAspect))
                 (bindable as ImageEx).Aspect = newAspect;
         }
 
@@ -46,7 +45,7 @@ namespace Fenriro.App.Controls
             set { SetValue(MaximumHeightRequestProperty, value); }
         }
 
-        protected override Xamarin.Forms.SizeRequest OnSizeRequest(double widthConstraint, double heightConstraint)
+        protected override SizeRequest OnSizeRequest(double widthConstraint, double heightConstraint)
         {
             // Measures the image at its natural size by passing infinite constraints, so the
             // aspect logic below works from the source dimensions.

@@ -46,7 +46,7 @@ namespace Fenriro.App.ViewModels
 				CameraResolutionSelector = resolutions =>
 				{
 					var preferredResolutions = resolutions
-						.Select(res => new { ratio = ((double)res.Width / res.Height), res = res }); ;
+						.Select(res => new { ratio = (double)res.Width / res.Height, res = res });
 
 					// Sorts by distance from the screen ratio, and among equal distances takes the
 					// most pixels, e.g. 1280x720 and 1920x1080 both give 1.78, so 1920x1080 wins.
@@ -54,7 +54,6 @@ namespace Fenriro.App.ViewModels
 						.Select(x => new { ratio = x.ratio, res = x.res, distance = Math.Abs(x.ratio - screenRatio), pixels = x.res.Height * x.res.Width })
 						.OrderBy(x => x.distance)
 						.ThenByDescending(x => x.pixels)
-						.ToList()
 						.First();
 
 					return useResolution.res;
