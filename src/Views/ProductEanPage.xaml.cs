@@ -1,12 +1,15 @@
-#pragma warning disable 1591
-
 namespace Fenriro.App.Views {
+    using System.IO;
+    using System.Threading.Tasks;
+    using FenriRo.App.Api;
+    using Fenriro.App.ViewModels;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
+    using Xamvvm;
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class ProductEanPage : global::Xamarin.Forms.ContentPage, global::Xamvvm.IBasePage<global::Fenriro.App.ViewModels.ProductDetailViewModel> {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ProductEanPage : ContentPage, IBasePage<ProductDetailViewModel> {
         
         public ProductEanPage() {
             this.InitializeComponent();
@@ -16,16 +19,16 @@ namespace Fenriro.App.Views {
             base.OnAppearing();
             // Only a ProductDetailViewModel context yields a barcode; any other or a null context
             // leaves the image empty.
-            Fenriro.App.ViewModels.ProductDetailViewModel product = this.BindingContext as Fenriro.App.ViewModels.ProductDetailViewModel;
-            if ((product == null)) {
+            ProductDetailViewModel product = this.BindingContext as ProductDetailViewModel;
+            if (product == null) {
                 return;
             }
             // Barcode rendering runs off the UI thread so the page appears without waiting; the
             // returned task is discarded, so exceptions from it go unobserved.
-            _ = System.Threading.Tasks.Task.Run(() => this.CreateEan(product.Product.Information));
+            _ = Task.Run(() => this.CreateEan(product.Product.Information));
         }
         
-        private void CreateEan(FenriRo.App.Api.ProductInformation productInformation)
+        private void CreateEan(ProductInformation productInformation)
         {
             var text = productInformation.Ean;
             var writer = new ZXing.Mobile.BarcodeWriter
@@ -49,9 +52,9 @@ namespace Fenriro.App.Views {
             // and rewinds so the reader starts at the first PNG byte.
             ImageSource imageSource = ImageSource.FromStream(() =>
             {
-                var ms = new System.IO.MemoryStream();
+                var ms = new MemoryStream();
                 barcodeBitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, ms);
-                ms.Seek(0, System.IO.SeekOrigin.Begin);
+                ms.Seek(0, SeekOrigin.Begin);
 
                 return ms;
             });

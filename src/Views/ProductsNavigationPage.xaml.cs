@@ -1,13 +1,14 @@
-#pragma warning disable 1591
-
 namespace Fenriro.App.Views {
     using System;
+    using System.Threading.Tasks;
+    using Fenriro.App.ViewModels;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
+    using Xamvvm;
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class ProductsNavigationPage : global::Xamarin.Forms.NavigationPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ProductsNavigationPage : NavigationPage {
         
         public ProductsNavigationPage() {
             this.InitializeComponent();
@@ -18,15 +19,15 @@ namespace Fenriro.App.Views {
         /// Pushed first so the navigation page has a root at once; the view model binds before
         /// LoadData, so what loads shows even when another part fails.
         /// </summary>
-        public async System.Threading.Tasks.Task AddRoot() {
+        public async Task AddRoot() {
             try {
                 ProductsOverviewPage root = new ProductsOverviewPage();
                 await this.Navigation.PushAsync(root);
-                Fenriro.App.ViewModels.ProductsOverviewViewModel viewModel = new Fenriro.App.ViewModels.ProductsOverviewViewModel();
+                ProductsOverviewViewModel viewModel = new ProductsOverviewViewModel();
                 root.BindingContext = viewModel;
                 await viewModel.LoadData();
-            } catch (System.Exception e) {
-                Xamvvm.XamvvmExtensions.LogError(this, e, "Error loading the products overview");
+            } catch (Exception e) {
+                this.LogError(e, "Error loading the products overview");
             }
         }
     }
